@@ -12,6 +12,7 @@ public class AdsController : MonoBehaviour
     private static AdsController instance = null;
     private AdmobAds _admobAds;
     private UnityAds _unityAds;
+    private OnRewardedVideoFinished _onRewardedVideoFinished;
 
     private bool UseUnity = true;
 
@@ -44,6 +45,8 @@ public class AdsController : MonoBehaviour
     {
         _admobAds = SharedInstance.gameObject.AddComponent<AdmobAds>();
         _unityAds = SharedInstance.gameObject.AddComponent<UnityAds>();
+        setRewardedVideoFinishedDelegate(_onRewardedVideoFinished);
+        RemoteSettings.Updated += RemoteUpdate;
 
         if (Admob_Weights > 0)
         {
@@ -159,6 +162,8 @@ public class AdsController : MonoBehaviour
     }
     public void setRewardedVideoFinishedDelegate(OnRewardedVideoFinished rewardeddelegate)
     {
+        // Kept, so that Start hands it on to the networks it creates.
+        _onRewardedVideoFinished = rewardeddelegate;
         // Unity's overloaded bool test skips components not yet created or already destroyed.
         if (this._admobAds) {
             this._admobAds.onRewardedVideoFinished = rewardeddelegate;

@@ -138,6 +138,7 @@ public class GameLogic : MonoBehaviour, IGamePlay {
 
     void OnTimeCountOver(Notification data)
     {
+        _curContinueCount = 2;
         if (UIContinue)
         {
             UIContinue.SetActive(false);

@@ -26,6 +26,7 @@ public class UnityAds : MonoBehaviour
     }
     private void Awake()
     {
+        instance = this;
         Debug.Log("ANDROID ~~~~~~~~~~~~~~~~~~~~~~~~~~" + UnityAdsId);
         // Initialization happens in Awake, so the SDK starts as soon as AdsController's Start adds
         // this component.
