@@ -67,11 +67,11 @@ while ((line = Console.ReadLine()) != null)
 
     List<Enemy> blocks = GameScene.Active<Enemy>(scene.Enemies);
     IEnumerable<string> panels = new[] { scene.UIContinue, scene.RatePanel, scene.UIGameResult }.Where(p => p.activeSelf).Select(p => p.name);
-    GlobalData global = GlobalData.SharedInstance();
+    GlobalData scores = GlobalData.SharedInstance();
     Console.WriteLine($"t={Time.time:F2} timeScale={Timer.timeScale} heroes={GameScene.Active<Shot>(scene.Game).Count}"
         + $" blocks={blocks.Count} green={blocks.Count(b => b._color.Equals(Color.green))}"
         + (blocks.Count > 0 ? $" life={blocks.Min(b => b._life)}..{blocks.Max(b => b._life)}" : "")
         + $" particles={GameScene.Active<ParticleSystem>(scene.Effects).Count} panels=[{string.Join(",", panels)}]"
-        + $" ring={scene.Ring.fillAmount:F2} score={global._currentScore} total={global._totalScore}"
+        + $" ring={scene.Ring.fillAmount:F2} score={scores._currentScore} total={scores._totalScore}"
         + $" weights admob={AdsController.SharedInstance.Admob_Weights} unity={AdsController.SharedInstance.UnityAds_Weights}");
 }

@@ -280,7 +280,6 @@ public struct Vector3
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-    public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
 }
 
 public struct Quaternion
