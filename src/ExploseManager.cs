@@ -51,6 +51,7 @@ public class ExploseManager : MonoBehaviour {
 
         Dispose();
         PoolManager.SharedInstance.RecycleAll("EnemyExplose");
+        PoolManager.SharedInstance.RecycleAll("EnemyFlower");
         CancelInvoke("OnCollectParticle");
     }
     private void Dispose()

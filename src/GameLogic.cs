@@ -10,6 +10,8 @@ public class GameLogic : MonoBehaviour, IGamePlay {
 
     public GameObject UIContinue;
     private int _curContinueCount;
+    // The part of the run's score that a rewarded video has banked already.
+    private int _bankedScore;
 
     public GameObject UIGameResult;
 
@@ -68,7 +70,8 @@ public class GameLogic : MonoBehaviour, IGamePlay {
     private void onRewardedVideoFinished()
     {
         // A finished rewarded video banks the current score right away and refreshes the UI.
-        GlobalData.SharedInstance().updateTotalScore((int)GlobalData.SharedInstance()._currentScore);
+        GlobalData.SharedInstance().updateTotalScore((int)GlobalData.SharedInstance()._currentScore - _bankedScore);
+        _bankedScore = (int)GlobalData.SharedInstance()._currentScore;
         GlobalData.SharedInstance().saveData(VariableKey.TotalScore, true);
         NotificationDelegateCenter.DefaultCenter.dispatchEvent("OnUIReflash", null);
     }
@@ -102,6 +105,7 @@ public class GameLogic : MonoBehaviour, IGamePlay {
     public void OnGameReplay(Notification data)
     {
         GlobalData.SharedInstance().levelInit();
+        _bankedScore = 0;
         UtilityHelper.updateScore(0);
         GameContinue();
 
@@ -144,8 +148,8 @@ public class GameLogic : MonoBehaviour, IGamePlay {
             UIContinue.SetActive(false);
         }
 
-        // The score is saved before the rating prompt or results screen appears.
-        GlobalData.SharedInstance().updateTotalScore((int)GlobalData.SharedInstance()._currentScore);
+        // The score not banked yet is saved before the rating prompt or results screen appears.
+        GlobalData.SharedInstance().updateTotalScore((int)GlobalData.SharedInstance()._currentScore - _bankedScore);
         GlobalData.SharedInstance().saveData(VariableKey.TotalScore, true);
 
         bool bshowrate = false;

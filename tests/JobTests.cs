@@ -180,6 +180,11 @@ public class JobTests
         Assert.Empty(GameScene.Active<ParticleSystem>(_scene.Effects));
         Assert.Single(Heroes);
         Assert.False(_scene.UIContinue.activeSelf);
+
+        // The game over banks only the score won since the video.
+        UtilityHelper.updateScore(35);
+        _scene.HeroDies();
+        Assert.Equal(total + 35, PlayerPrefs.GetInt("TotalScore"));
     }
 
     [Fact]
