@@ -111,7 +111,7 @@ public class EnemyManager : MonoBehaviour {
         // Must come after _enemyDifficult is created, because initialize writes into it.
         initialize();
     }
-    void OnDestory()
+    void OnDestroy()
     {
     }
 
