@@ -88,7 +88,7 @@ public class EnemyManager : MonoBehaviour {
     }
     // Use this for initialization
     void Start () {
-        _createEnemyTime = genEnemyIntervalTime * 1;
+        _createEnemyTime = genEnemyIntervalTime;
         Camera camera = Camera.main;
         _genEnemyY = camera.orthographicSize + 2.0f;
         _enemyDifficult = new LevelMaker.EnemyDifficult();
@@ -155,8 +155,6 @@ public class EnemyManager : MonoBehaviour {
     }
     private IEnumerator IEnumGenEnemy()
     {
-        Vector3 _euler = gameObject.transform.localScale;
-        _euler = transform.parent.transform.localScale;
         // The HP is truncated to int here, and each cell then scales it by its own life range.
         _levelMaker.generateEnemyInfo((int)_curEnemyHp, ref _enemyDifficult, _genEnemyX, _genEnemyY);
         int count = _levelMaker.getCurrentEnemyCount();

@@ -9,7 +9,7 @@ public class InitGame : MonoBehaviour {
             GameObject _Pool = GameObject.Find("PoolManager");
             if( _Pool == null)
             {
-                _Pool =Object.Instantiate(Resources.Load<GameObject>("Prefabs/PoolManager")) as GameObject;
+                _Pool =Object.Instantiate(Resources.Load<GameObject>("Prefabs/PoolManager"));
                 _Pool.name = "PoolManager";
                 DontDestroyOnLoad(_Pool);
             }

@@ -39,7 +39,7 @@ public class UICircleProcess : MonoBehaviour
             if (processBar.fillAmount <= 0f)
             {
                 processBar.fillAmount = 0f;
-                Omen.NotificationDelegateCenter.DefaultCenter.dispatchEvent("OnTimeCountOver", (Omen.Notification)null);
+                Omen.NotificationDelegateCenter.DefaultCenter.dispatchEvent("OnTimeCountOver", null);
             }
         }
     }
