@@ -45,7 +45,7 @@ public class LevelMaker
         int i = 0;
         int  bossPos = -1;
 
-        int GenLowLifeMax = 5;
+        int GenLowLifeMax = EnemyCellMax;
         float cellDis = 1.5f;
         float cellDisLine = 1.5f;
 
