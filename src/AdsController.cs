@@ -19,7 +19,7 @@ public class AdsController : MonoBehaviour
     public int Admob_Weights = 115;
     public int UnityAds_Weights = 115;
 
-    private int temp;
+    private int _lastAdmobWeights;
 
     public static AdsController SharedInstance
     {
@@ -56,8 +56,8 @@ public class AdsController : MonoBehaviour
         {
             _unityAds.Init();
         }
-        // temp holds the last seen Admob weight so RemoteUpdate can log only when it changes.
-        temp = Admob_Weights;
+        // Kept so that RemoteUpdate logs only when the Admob weight changes.
+        _lastAdmobWeights = Admob_Weights;
 
         Debug.Log("Admob_Weights= "+ Admob_Weights);
     }
@@ -67,12 +67,12 @@ public class AdsController : MonoBehaviour
         // Defaults of 101 for both keys give a tie, which routes every request to Unity Ads.
         Admob_Weights = RemoteSettings.GetInt("admob_weight", 101);
         UnityAds_Weights = RemoteSettings.GetInt("unityads_weight", 101);
-        if (temp != Admob_Weights)
+        if (_lastAdmobWeights != Admob_Weights)
         {
             Debug.Log("change value" + Admob_Weights);
 
         }
-        temp = Admob_Weights;
+        _lastAdmobWeights = Admob_Weights;
     }
 
 
@@ -83,22 +83,22 @@ public class AdsController : MonoBehaviour
     }
     public bool IsRewardedVideoReady()
     {
-        bool bshowadmob = false;
+        bool bready = false;
         // Admob is tried only when its weight is strictly greater; if it has nothing loaded, Unity
         // Ads is still checked.
         if (Admob_Weights > UnityAds_Weights)
         {
-            bshowadmob = _admobAds.IsLoadRewardVideo();
-            if (bshowadmob)
+            bready = _admobAds.IsLoadRewardVideo();
+            if (bready)
             {
-                return bshowadmob;
+                return bready;
             }
         }
         if (UseUnity)
         {
-            bshowadmob =_unityAds.IsRewardedVideoReady();
+            bready =_unityAds.IsRewardedVideoReady();
         }
-        return bshowadmob;
+        return bready;
     }
     public void ShowRewardedVideo()
     {
