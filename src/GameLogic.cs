@@ -30,7 +30,7 @@ public class GameLogic : MonoBehaviour, IGamePlay {
         {
             UIGameResult.SetActive(false);
         }
-        enemyManger = GetComponent<EnemyManager>();
+        enemyManager = GetComponent<EnemyManager>();
         exploseManager = GetComponent<ExploseManager>();
         popupRate = GetComponent<PopupRate>();
 
@@ -112,9 +112,9 @@ public class GameLogic : MonoBehaviour, IGamePlay {
     }
     public void OnHeroDead(Notification data)
     {
-        if(enemyManger != null)
+        if(enemyManager != null)
         {
-            enemyManger.pause();
+            enemyManager.pause();
         }
         
         // The pre-decrement makes the first death offer a continue and the second end the run;
@@ -208,9 +208,9 @@ public class GameLogic : MonoBehaviour, IGamePlay {
     }
     private void GameContinue()
     {
-        if (enemyManger != null)
+        if (enemyManager != null)
         {
-            enemyManger.replay();
+            enemyManager.replay();
         }
 
         if (exploseManager != null)
@@ -240,7 +240,7 @@ public class GameLogic : MonoBehaviour, IGamePlay {
         }
     }
     
-    private EnemyManager enemyManger;
+    private EnemyManager enemyManager;
     private ExploseManager exploseManager;
 
     private PopupRate popupRate;
