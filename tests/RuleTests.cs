@@ -7,7 +7,7 @@ using UnityEngine.Advertisements;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on.
+/// The rules that the game rests on.
 /// </summary>
 public class RuleTests
 {

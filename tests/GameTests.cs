@@ -11,14 +11,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test for each job, through the scene that the example builds.
+/// One test for each part of the game, through the scene that the example builds.
 /// </summary>
-public class JobTests
+public class GameTests
 {
     private readonly GameScene _scene;
 
     // Each test starts as the app does: nothing kept from an earlier scene, no prefs, ads in fill.
-    public JobTests()
+    public GameTests()
     {
         Engine.Unload();
         UnityEngine.Object.Destroy(GameObject.Find("Main"));
